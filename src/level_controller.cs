@@ -248,7 +248,7 @@ public class level_controller : MonoBehaviour {
         if (level > 0) {
             sound_controller._.play_start_new_level();
             string level_text = "";
-            // The label shows level+1 for stages up to 8; the last two stages show 2 and 3.
+            // The label shows the stage number, level + 1.
             switch (level) {
                 case 1: level_text = "2"; break;
                 case 2: level_text = "3"; break;
@@ -257,8 +257,8 @@ public class level_controller : MonoBehaviour {
                 case 5: level_text = "6"; break;
                 case 6: level_text = "7"; break;
                 case 7: level_text = "8"; break;
-                case 8: level_text = "2"; break;
-                case 9: level_text = "3"; break;
+                case 8: level_text = "9"; break;
+                case 9: level_text = "10"; break;
             }
             stage_text.text = "Level " + level_text;
             stage_text_animator.SetTrigger("show_blue");
