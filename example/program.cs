@@ -53,8 +53,9 @@ public static class program {
                 break;
             case "credits 0":
             case "new 0":
-                if (scene.game_end.lastTrigger != "show") return "the end panel is hidden: there is no " + words[0] + " button to press";
+                if (scene.game_end.lastTrigger != "show") return "the end panel is hidden: there is no " + (words[0] == "new" ? "NEW GAME" : "CREDITS") + " button to press";
                 if (words[0] == "credits") scene.level.show_credits(); else scene.level.play_again();
+                Engine.Frame();
                 break;
             case "look 0":
                 seen = look();
