@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -138,7 +139,7 @@ public static class scene {
         item.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
         Animator animator = item.AddComponent<Animator>();
         foreach ((string parameter, string function, float time) e in events) {
-            if (!animator.events.ContainsKey(e.parameter)) animator.events[e.parameter] = new System.Collections.Generic.List<AnimationEvent>();
+            if (!animator.events.ContainsKey(e.parameter)) animator.events[e.parameter] = new List<AnimationEvent>();
             animator.events[e.parameter].Add(new AnimationEvent { functionName = e.function, time = e.time });
         }
         return item;

@@ -287,9 +287,10 @@ public class game_tests {
         load();
         run("wait 2");
         kill_reds();
-        string line = run("wait 5");
+        // A laugh lasts a second and the next follows within 2.5 more.
+        Assert.Contains("audio_laugh", run("wait 3.6"));
+        Assert.Contains("audio_laugh", run("wait 3.6"));
         Assert.Equal("show", scene.game_end.lastTrigger);
-        Assert.True(line.Split("audio_laugh").Length > 2 || line.Contains("audio_laugh_1 x") || line.Contains("audio_laugh_2 x"));
         Assert.All(greens, g => Assert.StartsWith("dance", g.GetComponent<Animator>().lastTrigger));
         Assert.Equal("SCORE: 2", scene.score_text.text);
     }

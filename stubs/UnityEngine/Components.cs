@@ -87,12 +87,11 @@ namespace UnityEngine {
 
     public class Collider2D : Behaviour { }
 
-    // Boxes follow their object's place; the stand-in has no rotation or scale.
+    // A box centred on its object's place; the stand-in has no rotation or scale.
     public class BoxCollider2D : Collider2D {
         public Vector2 size = new Vector2(1, 1);
-        public Vector2 offset;
 
-        internal Vector3 center { get { return transform.position + new Vector3(offset.x, offset.y); } }
+        internal Vector3 center { get { return transform.position; } }
 
         internal bool Contains(Vector3 point) {
             return System.Math.Abs(point.x - center.x) * 2 <= size.x && System.Math.Abs(point.y - center.y) * 2 <= size.y;
