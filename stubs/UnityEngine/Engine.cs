@@ -67,7 +67,7 @@ namespace UnityEngine {
         }
 
         static List<MonoBehaviour> Behaviours() {
-            return Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            return Object.FindObjectsOfType<MonoBehaviour>().ToList();
         }
 
         internal static void Wake(GameObject target) {
@@ -129,10 +129,10 @@ namespace UnityEngine {
 
         // 2D triggers: when two boxes begin to overlap, both objects' behaviours hear of the other.
         static void Triggers() {
-            List<BoxCollider2D> colliders = Live().SelectMany(g => g.components.OfType<BoxCollider2D>()).ToList();
+            BoxCollider2D[] colliders = Object.FindObjectsOfType<BoxCollider2D>();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
-            for (int i = 0; i < colliders.Count; i++) {
-                for (int j = i + 1; j < colliders.Count; j++) {
+            for (int i = 0; i < colliders.Length; i++) {
+                for (int j = i + 1; j < colliders.Length; j++) {
                     BoxCollider2D a = colliders[i], b = colliders[j];
                     Vector3 distance = a.center - b.center;
                     if (Math.Abs(distance.x) * 2 > a.size.x + b.size.x || Math.Abs(distance.y) * 2 > a.size.y + b.size.y) continue;
@@ -150,7 +150,7 @@ namespace UnityEngine {
         static void Mouse() {
             if (button && !was_down) {
                 Vector3 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                BoxCollider2D hit = Live().SelectMany(g => g.components.OfType<BoxCollider2D>()).LastOrDefault(c => c.Contains(point));
+                BoxCollider2D hit = Object.FindObjectsOfType<BoxCollider2D>().LastOrDefault(c => c.Contains(point));
                 pressed = hit?.gameObject;
                 if (pressed != null) SendAll(pressed, "OnMouseDown");
             } else if (!button && was_down && pressed != null) {
