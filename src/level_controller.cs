@@ -236,6 +236,9 @@ public class level_controller : MonoBehaviour {
             n.end.y = (160 - n.end.y) / 32f;
         }
 
+        // The first game's time counts from here, as later ones count from play_again.
+        time_game_start = Time.realtimeSinceStartup;
+
         // All positions must be converted before the first stage spawns.
         new_level();
     }
@@ -368,7 +371,7 @@ public class level_controller : MonoBehaviour {
     }
 
     /// <summary>
-    /// time_game_start is set only here, so the first game's time counts from application start.
+    /// A new game's time counts from the click.
     /// </summary>
     public void play_again() {
         level = 0;

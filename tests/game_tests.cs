@@ -322,6 +322,14 @@ public class game_tests {
 
     [Fact]
     public void the_score_is_hits_in_thousands_and_at_most_999_seconds() {
+        // The first game counts from the stage's start, not from the launch before it.
+        scene.load(1200, 640);
+        scene.level.gameObject.SetActive(false);
+        run("wait 5");
+        scene.level.gameObject.SetActive(true);
+        run("wait 0.02");
+        kill_reds();
+        Assert.Equal("SCORE: 0", scene.score_text.text);
         load();
         run("wait 1.8");
         throw_at(greens[0].position);
