@@ -56,21 +56,21 @@ public class sound_controller : MonoBehaviour
     {
         // Each one-shot gets its own AudioSource so overlapping sounds do not cut each other off;
         // the list entry lets Update remove it when the clip ends.
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         tt.clip = audio_catch;
         tt.Play();
         audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
     }
     public void play_catch_red_additional()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         tt.clip = audio_catch_red_additional;
         tt.Play();
         audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
     }
     public void play_die()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         // The integer Random.Range excludes its maximum, so r spans every index; the array must
         // not be empty.
         int r = UnityEngine.Random.Range(0, audio_die.Length);
@@ -80,7 +80,7 @@ public class sound_controller : MonoBehaviour
     }
     public void play_laugh()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         int r = UnityEngine.Random.Range(0, audio_laugh.Length);
         tt.clip = audio_laugh[r];
         tt.Play();
@@ -88,14 +88,14 @@ public class sound_controller : MonoBehaviour
     }
     public void play_snowball_down()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         tt.clip = audio_snowball_down;
         tt.Play();
         audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
     }
     public void play_snowball_throw_low()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         tt.clip = audio_snowball_throw_low;
         // The weak throw plays at a lower volume than the other sounds.
         tt.volume = 0.45f;
@@ -104,21 +104,21 @@ public class sound_controller : MonoBehaviour
     }
     public void play_snowball_throw_power()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         tt.clip = audio_snowball_throw_power;
         tt.Play();
         audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
     }
     public void play_start_new_level()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         tt.clip = audio_start_new_level;
         tt.Play();
         audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
     }
     public void play_win()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>() as AudioSource;
+        AudioSource tt = gameObject.AddComponent<AudioSource>();
         tt.clip = audio_win;
         tt.Play();
         audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
