@@ -113,13 +113,13 @@ public class greenboy : MonoBehaviour {
                 case 2:
                     animator.SetTrigger("catch");
                     animator.SetBool("catch_first", true);
-                    sound_controller._.play_catch();
+                    sound_controller.instance.play_catch();
                     break;
 
                 case 1:
                     animator.SetTrigger("catch");
                     animator.SetBool("catch_second", true);
-                    sound_controller._.play_catch();
+                    sound_controller.instance.play_catch();
                     break;
 
                 case 0:

@@ -249,7 +249,7 @@ public class level_controller : MonoBehaviour {
 
         // Заставляем появляться комментарий до начала каждой новой локации, кроме первой.
         if (level > 0) {
-            sound_controller._.play_start_new_level();
+            sound_controller.instance.play_start_new_level();
             string level_text = "";
             // The label shows the stage number, level + 1.
             switch (level) {
@@ -339,7 +339,7 @@ public class level_controller : MonoBehaviour {
         // Если локация последняя, то отобразим панель "Game end".
         } else {
             game_end_animator.SetTrigger("show");
-            sound_controller._.play_win();
+            sound_controller.instance.play_win();
 
             foreach (Transform n in redboy) {
                 n.gameObject.GetComponent<redboy>().win();
@@ -352,7 +352,7 @@ public class level_controller : MonoBehaviour {
     // В завершении в этой функции будет выполняться отображение и настройка панели игры "Game end" при победе зайцев.
     void green_win() {
         // The laugh flag is cleared again only by play_again.
-        sound_controller._.laugh = true;
+        sound_controller.instance.laugh = true;
         somebody_win = true;
         game_end_animator.SetTrigger("show");
 
@@ -376,7 +376,7 @@ public class level_controller : MonoBehaviour {
     public void play_again() {
         level = 0;
         score = 0;
-        sound_controller._.laugh = false;
+        sound_controller.instance.laugh = false;
         time_game_start = Time.realtimeSinceStartup;
         game_end_text.SetActive(true);
         game_end_credits_text.SetActive(false);

@@ -79,8 +79,8 @@ public class redboy : MonoBehaviour {
                 case 1:
                     animator.SetTrigger("catch_r");
                     animator.SetBool("catch_first_r", true);
-                    sound_controller._.play_catch();
-                    sound_controller._.play_catch_red_additional();
+                    sound_controller.instance.play_catch();
+                    sound_controller.instance.play_catch_red_additional();
                     break;
                 
                 case 0:

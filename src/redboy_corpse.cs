@@ -9,7 +9,7 @@ public class redboy_corpse : MonoBehaviour {
 
 	// Этот код выполняется при появлении каждого трупа ежа.
 	void Start () {
-		sound_controller._.play_die();
+		sound_controller.instance.play_die();
 	    SpriteRenderer sprite_renderer = GetComponent<SpriteRenderer>();
         // death_list_r must not be empty, or indexing throws.
         int number = Random.Range(0, death_list_r.Length);

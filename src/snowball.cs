@@ -15,8 +15,8 @@ public class snowball : MonoBehaviour
 	void Start () 
     {
         // force equals 1 only when the charge reached its cap.
-        if (force == 1) sound_controller._.play_snowball_throw_power();
-        else sound_controller._.play_snowball_throw_low();
+        if (force == 1) sound_controller.instance.play_snowball_throw_power();
+        else sound_controller.instance.play_snowball_throw_low();
 
         foreach (var item in GetComponentsInChildren<Transform>())
         {
@@ -48,7 +48,7 @@ public class snowball : MonoBehaviour
         if(shadow.localPosition.magnitude < 0.3f && !fall)
         {
             GetComponent<Animator>().SetTrigger("fall");
-            sound_controller._.play_snowball_down();
+            sound_controller.instance.play_snowball_down();
             // Snaps the ball onto the shadow; fall keeps this block from running twice.
             transform.position += shadow.localPosition;
             speed = Vector3.zero;

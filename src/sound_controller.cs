@@ -7,7 +7,7 @@ public class sound_controller : MonoBehaviour
     /// <summary>
     /// Shared instance, set in Awake; the most recent Awake wins.
     /// </summary>
-    public static sound_controller _;
+    public static sound_controller instance;
 
     public AudioClip audio_catch;
     public AudioClip audio_catch_red_additional;
@@ -45,7 +45,7 @@ public class sound_controller : MonoBehaviour
 
     void Awake()
     {
-        _ = this;
+        instance = this;
         // Steps and laughter reuse these two sources rather than adding one per play.
         audiosource_walk = gameObject.AddComponent<AudioSource>();
         audiosource_walk.clip = audio_step;
