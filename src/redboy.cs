@@ -20,7 +20,7 @@ public class redboy : MonoBehaviour {
     private bool in_way;
     private int hitpoints = 2;
     private bool confuse;
-    private Transform power_bar_transfrom;
+    private Transform power_bar_transform;
 
     void Awake() {
         animator = GetComponent<Animator>();
@@ -57,7 +57,7 @@ public class redboy : MonoBehaviour {
         confuse = true;
         if (in_way) {
             in_way = false;
-            Destroy(power_bar_transfrom.gameObject);
+            Destroy(power_bar_transform.gameObject);
         }
     }
 
@@ -66,7 +66,7 @@ public class redboy : MonoBehaviour {
             // A hit cancels an aiming drag and removes its power bar.
             if (in_way) {
                 in_way = false;
-                Destroy(power_bar_transfrom.gameObject);
+                Destroy(power_bar_transform.gameObject);
             }
 
             animator.SetBool("catch_first_r", false);
@@ -98,9 +98,9 @@ public class redboy : MonoBehaviour {
         if (coming && !confuse) {
             in_way = true;
             animator.SetTrigger("swing");
-            power_bar_transfrom = Instantiate(power_drawer);
-            power_bar_transfrom.parent = gameObject.transform;
-            power_bar_transfrom.localPosition = Vector3.zero;
+            power_bar_transform = Instantiate(power_drawer);
+            power_bar_transform.parent = gameObject.transform;
+            power_bar_transform.localPosition = Vector3.zero;
         }
     }
 
@@ -112,7 +112,7 @@ public class redboy : MonoBehaviour {
             in_way = false;
             animator.SetTrigger("throw");
             // Throw origin is offset to the right, mirroring the computer's leftward offset.
-            power_bar_transfrom.GetComponent<redboy_power_draw>().Throw(transform.position + new Vector3(0.25f, 0.125f, 0f));
+            power_bar_transform.GetComponent<redboy_power_draw>().Throw(transform.position + new Vector3(0.25f, 0.125f, 0f));
         }
     }
 

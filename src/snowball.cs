@@ -27,10 +27,10 @@ public class snowball : MonoBehaviour
         }
         // Weaker throws drop faster: force 0.1 falls 3 units per second, force 1 only 0.3.
         falling_speed = 0.3f/force;
-	    float strenth = 15;
+	    float strength = 15;
 	    float angle = Mathf.Deg2Rad*28;
         // At 28 degrees and strength 15, dir -1 gives about (-13.2, +7.0) per second.
-        speed = new Vector3(strenth * Mathf.Cos(angle) * dir, -strenth * Mathf.Sin(angle) * dir, 0);
+        speed = new Vector3(strength * Mathf.Cos(angle) * dir, -strength * Mathf.Sin(angle) * dir, 0);
 	}
     public void destroy()
     {
