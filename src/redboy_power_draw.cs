@@ -45,18 +45,18 @@ public class redboy_power_draw : MonoBehaviour
 	
     public void Throw(Vector3 pos)
     {
-        Transform tt = Instantiate(snowball_object);
-        tt.position = pos;
-        snowball s_b = tt.GetComponent<snowball>();
+        Transform snowball_transform = Instantiate(snowball_object);
+        snowball_transform.position = pos;
+        snowball snowball_script = snowball_transform.GetComponent<snowball>();
         // Charge is the elapsed fraction of charge_time, capped at 1; 0.1 s of 0.5 gives 0.2,
         // which falls under 0.25 and is sent as 0.1.
         float proc_charge = (Time.realtimeSinceStartup- time_start)/charge_time;
         proc_charge = Mathf.Min(proc_charge, 1);
         if(proc_charge < 0.25f) proc_charge = 0.1f;
-        s_b.force = proc_charge;
+        snowball_script.force = proc_charge;
         // A dir of -1 sends the snowball toward negative x.
-        s_b.dir = -1;
-        s_b.team = "redboy";
+        snowball_script.dir = -1;
+        snowball_script.team = "redboy";
         Destroy(gameObject);
     }
     void OnGUI()
@@ -74,19 +74,19 @@ public class redboy_power_draw : MonoBehaviour
             // GUI y grows downward while screen point y grows upward, hence Screen.height -
             // height; each box sits above the previous one.
             float height = screen_pos.y + (rect_size.y + pixel_between_rect) * i;
-            Rect rr;
+            Rect rect;
             // Only the topmost box uses last_rect_size.
             if (i != rect_count - 1)
             {
-                rr = new Rect(new Vector2(screen_pos.x, Screen.height - height), 
+                rect = new Rect(new Vector2(screen_pos.x, Screen.height - height), 
                                                 rect_size);
             }
             else
             {
-                rr = new Rect(new Vector2(screen_pos.x, Screen.height - height), 
+                rect = new Rect(new Vector2(screen_pos.x, Screen.height - height), 
                                                 last_rect_size);
             }
-            GUI.Box(rr, gui_content, style);
+            GUI.Box(rect, gui_content, style);
         }
     }
 }

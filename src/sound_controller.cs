@@ -56,72 +56,72 @@ public class sound_controller : MonoBehaviour
     {
         // Each one-shot gets its own AudioSource so overlapping sounds do not cut each other off;
         // the list entry lets Update remove it when the clip ends.
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
-        tt.clip = audio_catch;
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
+        audio_source.clip = audio_catch;
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_catch_red_additional()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
-        tt.clip = audio_catch_red_additional;
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
+        audio_source.clip = audio_catch_red_additional;
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_die()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
         // The integer Random.Range excludes its maximum, so r spans every index; the array must
         // not be empty.
         int r = UnityEngine.Random.Range(0, audio_die.Length);
-        tt.clip = audio_die[r];
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        audio_source.clip = audio_die[r];
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_laugh()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
         int r = UnityEngine.Random.Range(0, audio_laugh.Length);
-        tt.clip = audio_laugh[r];
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        audio_source.clip = audio_laugh[r];
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_snowball_down()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
-        tt.clip = audio_snowball_down;
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
+        audio_source.clip = audio_snowball_down;
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_snowball_throw_low()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
-        tt.clip = audio_snowball_throw_low;
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
+        audio_source.clip = audio_snowball_throw_low;
         // The weak throw plays at a lower volume than the other sounds.
-        tt.volume = 0.45f;
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        audio_source.volume = 0.45f;
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_snowball_throw_power()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
-        tt.clip = audio_snowball_throw_power;
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
+        audio_source.clip = audio_snowball_throw_power;
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_start_new_level()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
-        tt.clip = audio_start_new_level;
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
+        audio_source.clip = audio_start_new_level;
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     public void play_win()
     {
-        AudioSource tt = gameObject.AddComponent<AudioSource>();
-        tt.clip = audio_win;
-        tt.Play();
-        audio_list.Add(new Container(tt, Time.realtimeSinceStartup + tt.clip.length));
+        AudioSource audio_source = gameObject.AddComponent<AudioSource>();
+        audio_source.clip = audio_win;
+        audio_source.Play();
+        audio_list.Add(new Container(audio_source, Time.realtimeSinceStartup + audio_source.clip.length));
     }
     // Update is called once per frame
     void Update()
