@@ -213,8 +213,8 @@ public class level_controller : MonoBehaviour {
         red_start_pos[1] = new Array(0f, 0f, 430f, 255f);
         red_start_pos[2] = new Array(0f, 0f, 320f, 245f);
         foreach (Array n in red_start_pos) {
-            // Red throwers start 200 px right and 200 px... 100 px down the screen from their
-            // targets, then run in.
+            // Red throwers start 200 px right and 100 px down the screen from their targets,
+            // then run in.
             n.start = n.end + new Vector3(200, 100, 0);
         }
 
